@@ -1,5 +1,19 @@
 using System;
 using UnityEngine;
+/// <summary>
+/// レベルの種類。LevelManager.level_data_の添字になる
+/// </summary>
+public enum LEVEL
+{
+	LEVEL1,
+	LEVEL2,
+	LEVEL3,
+	LEVEL4,
+	LEVEL5,
+	LEVEL_EX,
+	DISTANCE,//距離表示のジェネレータ
+}
+
 [Serializable]
 public class LEVEL_DATA
 {

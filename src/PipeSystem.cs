@@ -15,6 +15,10 @@ public class PipeSystem : MonoBehaviour
     private LevelManager levelManager_;
     private int m_emptyCount;
 
+    /// <summary>
+    /// Re-bases the chain on pipes_[1] and places this object so that the start of its curve is
+    /// at the player.
+    /// </summary>
     public PipeScript SetupFirstPipe()
     {
         AlignWithOrigin();
@@ -32,12 +36,10 @@ public class PipeSystem : MonoBehaviour
         }
         pipes_[pipes_.Length - 1] = pipe;
 
-        AlignWithOrigin();
         pipe.AlignWith(pipes_[pipes_.Length - 2]);
         pipe_generate_count_++;
         GeneratePipe(pipe);
-        transform.localPosition = new Vector3(0f, -pipes_[1].CurveRadius);
-        return pipes_[1];
+        return SetupFirstPipe();
     }
 
     /// <summary>

@@ -12,7 +12,6 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1, 1);
         public static Vector2 right => new Vector2(1, 0);
         public static Vector2 up => new Vector2(0, 1);
-        public override string ToString() => $"({x:F2}, {y:F2})";
     }
 
     public struct Vector3
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -57,8 +55,6 @@ namespace UnityEngine
         /// <summary>Rotates z degrees about z, then x about x, then y about y.</summary>
         public static Quaternion Euler(float x, float y, float z) =>
             AngleAxis(y, 0, 1, 0) * AngleAxis(x, 1, 0, 0) * AngleAxis(z, 0, 0, 1);
-
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         public static Quaternion Inverse(Quaternion q)
         {
@@ -113,7 +109,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1, 1);
-        public override string ToString() => $"RGBA({r:F2}, {g:F2}, {b:F2}, {a:F2})";
     }
 
     public static class Mathf

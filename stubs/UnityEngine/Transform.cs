@@ -49,11 +49,7 @@ namespace UnityEngine
             set => localRotation = m_parent is null ? value : Quaternion.Inverse(m_parent.rotation) * value;
         }
 
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
-        }
+        public Vector3 localEulerAngles => localRotation.eulerAngles;
 
         internal Vector3 lossyScale => m_parent is null ? localScale : Vector3.Scale(m_parent.lossyScale, localScale);
 

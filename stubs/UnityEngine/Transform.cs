@@ -20,9 +20,12 @@ namespace UnityEngine
         {
             Vector3 worldPosition = position, worldScale = lossyScale;
             Quaternion worldRotation = rotation;
-            m_parent?.m_children.Remove(this);
-            m_parent = parent;
-            parent?.m_children.Add(this);
+            if (m_parent != parent)
+            {
+                m_parent?.m_children.Remove(this);
+                m_parent = parent;
+                parent?.m_children.Add(this);
+            }
             if (worldPositionStays)
             {
                 position = worldPosition;

@@ -76,7 +76,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    ey = MathF.Atan2(2 * (x * z - w * y) * -1, 1 - 2 * (y * y + z * z));
+                    ey = MathF.Atan2(2 * (w * y - x * z), 1 - 2 * (y * y + z * z));
                     ez = 0;
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));

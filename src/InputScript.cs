@@ -88,7 +88,10 @@ public class InputScript : MonoBehaviour
         }
         else if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
         {
-            PhoneControll();
+            if (Input.touchCount > 0)
+            {
+                PhoneControll();
+            }
         }
     }
 

@@ -75,10 +75,11 @@ public class LevelManager : MonoBehaviour
 		}
 		else if (level_data_[(int)current_level_].m_changeBorderTime < time_count_)
 		{
-			// Leaving the DISTANCE level restores the saved time, and other levels restart their
-			// timer.
+			// Leaving another level saves its time and restarts the timer, and leaving the DISTANCE
+			// level restores the saved time.
 			if (current_level_ != LEVEL.DISTANCE)
 			{
+				m_prevTime = time_count_;
 				time_count_ = 0;
 			}
 			else

@@ -36,9 +36,9 @@ public class LifeScript : MonoBehaviour
     {
         deadLimit_--;
 
-        // Life at or below increaseRate_ is treated as death and is set to 0, which avoids an
-        // index of -1.
-        if (deadLimit_ <= increaseRate_)
+        // Life below 1 or at or below increaseRate_ is treated as death and is set to 0, which
+        // avoids an index of -1.
+        if (deadLimit_ < 1 || deadLimit_ <= increaseRate_)
         {
             deadLimit_ = 0;
         }

@@ -148,9 +148,9 @@ public class MoveScript : MonoBehaviour
 		}
 		else
 		{
-			// Snaps to the cap and ends the over-boost, so the overshoot lasts until the queued
+			// Snaps to the target and ends the over-boost, so the overshoot lasts until the queued
 			// DOWN runs.
-			acceleration_ = currentAccelLimit_;
+			acceleration_ = currentAccelLimit_+(isVelocityOver * (accelLimit_ / accelMaxStep_));
 			m_isSpeedChange = false;
 			IsVelocityOver = false;
 			VeclocityControll();

@@ -78,6 +78,10 @@ public class PrefabGenerator : PipeItemGenerator
         for (int i = 0; i < m_itemCalumLength; i++)
         {
             PipeItem pipeItem = SelectInstatiate(pipe, i);  //プレハブ作製
+            if (pipeItem == null)
+            {
+                continue;
+            }
 
             // e.g. 100 segments, m_stepRate 4.5, currentY 10.5, spiral on, direction 1, i = 2: 4.5
             // × 12.5 × 3.6 = 202.5°. m_direction 0 gives no spiral.
@@ -136,6 +140,7 @@ public class PrefabGenerator : PipeItemGenerator
         //いるオブジェクトを召喚
         for (int i = 0; i < m_paturnPrefab[itemIndex].transform.childCount; i++)
         {
+            m_selectItem = null;
             if (m_paturnPrefab[itemIndex].transform.GetChild(i).gameObject.tag == "Enemy")
             {
                 m_selectItem = Singleton<EnemyItemPool>.Instance.InstantiateEnemy();

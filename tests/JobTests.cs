@@ -66,6 +66,9 @@ public class JobTests : GameTest
         Input.SetTouches(new Touch { phase = TouchPhase.Ended });
         Run(1f / 60);
         Assert.Equal(0, input.inputDirX_);
+        Input.SetTouches();
+        Run(1f / 60);
+        Assert.DoesNotContain("Exception", Output);
 
         Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(Screen.width * 0.75f, 0) });
         input.TouchPhoneController();
@@ -140,13 +143,16 @@ public class JobTests : GameTest
         Assert.Equal(25, S.Move.Velocity);
 
         Place("Ally");
-        float top = 0;
+        float top = 0, drop = 0, previous = S.Move.Velocity;
         for (int i = 0; i < 120; i++)
         {
             Run(1f / 60);
             top = Math.Max(top, S.Move.Velocity);
+            drop = Math.Max(drop, previous - S.Move.Velocity);
+            previous = S.Move.Velocity;
         }
         Assert.True(top > 25);
+        Assert.True(drop < 2, $"the boost fell {drop} at once");
         Assert.Equal(25, S.Move.Velocity);
     }
 
@@ -221,6 +227,19 @@ public class JobTests : GameTest
         Assert.All(rings, r => Assert.Equal("Rotate", Children(r.transform.GetChild(0)).Single(c => c.gameObject.activeSelf)
             .GetComponent<Animator>().runtimeAnimatorController.name));
         Assert.Equal(pipe.CurveAngle / 3, 360 - rings[1].transform.localEulerAngles.z, 2);
+
+        pipe.Generate(false);
+        Transform pattern = Scene.Get<GameObject[]>(S.Plain, "m_paturnPrefab")[0].transform;
+        new GameObject("Untagged").transform.SetParent(pattern, false);
+        S.Plain.GenerateItem(pipe);
+        Transform[] placed = Children(ActiveItems(pipe)[0].transform.GetChild(0)).Where(c => c.gameObject.activeSelf).ToArray();
+        Assert.Equal(2, placed.Length);
+        Near(pattern.GetChild(1).localPosition, placed[1].localPosition);
+
+        pipe.Generate(false);
+        while (AllyItemPool.Instance.LargeItemInstantiate() != null) { }
+        S.Plain.GenerateItem(pipe);
+        Assert.Contains("Large Itemが足りません", Output);
     }
 
     private static float Delta(float a, float b) => ((a - b) % 360 + 540) % 360 - 180;
@@ -241,6 +260,13 @@ public class JobTests : GameTest
         Run(5);
         Assert.True(S.Front.color.a <= 0);
         Assert.Equal("Sky", S.Front.sprite.name);
+
+        // Leaving DISTANCE restores the time LEVEL2 had run, which is past LEVEL3's border too
+        S.Level.level_data_[1].m_nextLevel = LEVEL.DISTANCE;
+        S.Level.level_data_[(int)LEVEL.DISTANCE].m_changeBorderTime = 0.3f;
+        S.Level.level_data_[(int)LEVEL.DISTANCE].m_nextLevel = LEVEL.LEVEL3;
+        Run(1.5f);
+        Assert.Equal(LEVEL.LEVEL4, S.Level.CurrentLevel);
     }
 
     [Fact]

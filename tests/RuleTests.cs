@@ -52,6 +52,21 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void Life_ALifeBelowOneIsDeathWhateverTheIncreaseRate()
+    {
+        Scene.Set(S.Avatar, "increaseRate_", 0.3f);
+        S.Level.GameStart();
+        Place("Enemy");
+        Place("Ally");
+        Place("Ally");
+        Place("Enemy");
+        Assert.Equal(1.6f, Life, 3);
+        Place("Enemy");
+        Assert.Equal(0, Life);
+        Assert.True(S.Background.IsGameEnd);
+    }
+
+    [Fact]
     public void Avatar_TakesOneHitAFrame()
     {
         GameObject second = EnemyItemPool.Instance.InstantiateEnemy();

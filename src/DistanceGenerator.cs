@@ -34,10 +34,10 @@ public class DistanceGenerator : PipeItemGenerator
         // For example, a value of 1234 gives digit sprites 1, 2, 3, 4. Values of 10000 or more
         // index past ten sprites.
         var num = (m_pipeSystem.pipe_generate_count_ + m_pipeSystem.pipe_count_ - 2) * m_pipeSystem.m_pipeDistance;
-        var hundred = (int)num / 1000;
-        var ten = (int)(num % 1000) / 100;
-        var one = (int)((num % 1000) % 100) / 10;
-        var point = (int)((num % 1000) % 100) % 10;
+        var hundred = num / 1000;
+        var ten = (num % 1000) / 100;
+        var one = ((num % 1000) % 100) / 10;
+        var point = ((num % 1000) % 100) % 10;
         Transform t = obje.transform.GetChild(0);
         t.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = m_numberSprite[hundred];
         t.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = m_numberSprite[ten];

@@ -34,18 +34,18 @@ public class DistanceGenerator : PipeItemGenerator
         // For example, a value of 1234 gives digit sprites 1, 2, 3, 4. Values of 10000 or more
         // index past ten sprites.
         var num = (m_pipeSystem.pipe_generate_count_ + m_pipeSystem.pipe_count_ - 2) * m_pipeSystem.m_pipeDistance;
-        var hundred = num / 1000;
-        var ten = (num % 1000) / 100;
-        var one = ((num % 1000) % 100) / 10;
-        var point = ((num % 1000) % 100) % 10;
+        var thousand = num / 1000;
+        var hundred = (num % 1000) / 100;
+        var ten = ((num % 1000) % 100) / 10;
+        var one = ((num % 1000) % 100) % 10;
         Transform t = obje.transform.GetChild(0);
-        t.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = m_numberSprite[hundred];
-        t.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = m_numberSprite[ten];
-        t.transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = m_numberSprite[one];
-        t.transform.GetChild(3).GetComponent<SpriteRenderer>().sprite = m_numberSprite[point];
+        t.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = m_numberSprite[thousand];
+        t.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = m_numberSprite[hundred];
+        t.transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = m_numberSprite[ten];
+        t.transform.GetChild(3).GetComponent<SpriteRenderer>().sprite = m_numberSprite[one];
         // The leading digit is hidden when it is zero. StartProcess reactivates it on the next
         // reuse.
-        if (hundred == 0)
+        if (thousand == 0)
         {
             t.transform.GetChild(0).gameObject.SetActive(false);
         }

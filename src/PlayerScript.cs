@@ -119,7 +119,6 @@ public class PlayerScript : MonoBehaviour
 
     private void Update()
     {
-        float t = moveController_.Velocity * Time.deltaTime;
         PipeSystemRotate();
         // Recomputed every frame at 10 per generated piece, e.g. 7 pieces give 70.
         distance_traveled_ = pipe_system_.pipe_generate_count_ * 10;

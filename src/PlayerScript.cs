@@ -120,8 +120,8 @@ public class PlayerScript : MonoBehaviour
     private void Update()
     {
         PipeSystemRotate();
-        // Recomputed every frame at 10 per generated piece, e.g. 7 pieces give 70.
-        distance_traveled_ = pipe_system_.pipe_generate_count_ * 10;
+        // Recomputed every frame at m_pipeDistance per generated piece, e.g. 7 pieces of 10 give 70.
+        distance_traveled_ = pipe_system_.pipe_generate_count_ * pipe_system_.m_pipeDistance;
 
         inputScript_.DividePerPlatform();
 

@@ -12,8 +12,8 @@ public class BurstController : MonoBehaviour
 
 	private void BurstStart()
 	{
-		var particle = GetComponent<ParticleSystem>().forceOverLifetime;
-		particle.x = new ParticleSystem.MinMaxCurve(-m_player.MoveController.Velocity / 2);
+		var forceOverLifetime = GetComponent<ParticleSystem>().forceOverLifetime;
+		forceOverLifetime.x = new ParticleSystem.MinMaxCurve(-m_player.MoveController.Velocity / 2);
 		GetComponent<ParticleSystem>().Emit(GetComponent<ParticleSystem>().main.maxParticles);
 		// Only the constant lifetime is read, so a curve lifetime mode would give the wrong
 		// timing.

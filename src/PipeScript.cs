@@ -188,8 +188,8 @@ public class PipeScript : MonoBehaviour
                 for (int id = 0; id < normal.transform.childCount; id++)
                 {
                     normal.transform.GetChild(id).gameObject.SetActive(false);
-                    var b = normal.transform.GetChild(id).GetComponent<Animator>();
-                    if (b != null)
+                    var animator = normal.transform.GetChild(id).GetComponent<Animator>();
+                    if (animator != null)
                     {
                         normal.transform.GetChild(id).GetComponent<Animator>().runtimeAnimatorController = null;
                     }

@@ -132,31 +132,31 @@ public class PrefabGenerator : PipeItemGenerator
         Transform allyItemNormal = allyItem.gameObject.transform.GetChild(0);
         allyItemNormal.transform.SetParent(allyItem.transform);
 
-        GameObject m_selectItem = null;
+        GameObject selectItem = null;
 
         Animator animator = null;    //プレハブのアニメータを格納
-        Animator m_itemAnimator = null;   //処理を行ったプレハブのアニメータを格納
+        Animator itemAnimator = null;   //処理を行ったプレハブのアニメータを格納
 
         //いるオブジェクトを召喚
         for (int i = 0; i < m_paturnPrefab[itemIndex].transform.childCount; i++)
         {
-            m_selectItem = null;
+            selectItem = null;
             if (m_paturnPrefab[itemIndex].transform.GetChild(i).gameObject.tag == "Enemy")
             {
-                m_selectItem = Singleton<EnemyItemPool>.Instance.InstantiateEnemy();
+                selectItem = Singleton<EnemyItemPool>.Instance.InstantiateEnemy();
             }
             else if (m_paturnPrefab[itemIndex].transform.GetChild(i).gameObject.tag == "Ally")
             {
-                m_selectItem = Singleton<AllyItemPool>.Instance.AllyItemInstantiate();
+                selectItem = Singleton<AllyItemPool>.Instance.AllyItemInstantiate();
             }
 
-            if (m_selectItem != null)
+            if (selectItem != null)
             {
 
                 animator = m_paturnPrefab[itemIndex].transform.GetChild(i).GetComponent<Animator>();  //プレハブのアニメーターを取得
 
                 //召喚したオブジェクト
-                m_itemList.Add(m_selectItem);
+                m_itemList.Add(selectItem);
                 m_itemList[m_itemList.Count - 1].transform.SetParent(allyItemNormal.transform);
                 // Copying the prefab child's local transform under the normal node reproduces the
                 // pattern's layout.
@@ -165,11 +165,11 @@ public class PrefabGenerator : PipeItemGenerator
                 m_itemList[m_itemList.Count - 1].transform.localScale = m_paturnPrefab[itemIndex].transform.GetChild(i).transform.localScale;
 
 
-                m_itemAnimator = m_itemList[m_itemList.Count - 1].GetComponent<Animator>();  //処理を行ったオブジェクトのアニメーターを取得
+                itemAnimator = m_itemList[m_itemList.Count - 1].GetComponent<Animator>();  //処理を行ったオブジェクトのアニメーターを取得
 
                 // Controllers copied here are cleared again by PipeScript.Generate when the piece
                 // is rebuilt.
-                if (animator != null && m_itemAnimator != null)
+                if (animator != null && itemAnimator != null)
                 {
                     m_itemList[m_itemList.Count - 1].GetComponent<Animator>().runtimeAnimatorController = animator.runtimeAnimatorController;
                 }

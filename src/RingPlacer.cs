@@ -48,21 +48,21 @@ public class RingPlacer : PipeItemGenerator
     /// </summary>
     private PipeItem BulidItem()
     {
-        GameObject go1 = Singleton<EnemyItemPool>.Instance.InstantiateEnemyRing();
-        PipeItem pi1 = Singleton<AllyItemPool>.Instance.LargeItemInstantiate();
+        GameObject ring = Singleton<EnemyItemPool>.Instance.InstantiateEnemyRing();
+        PipeItem largeItem = Singleton<AllyItemPool>.Instance.LargeItemInstantiate();
 
-        GameObject normal = pi1.transform.GetChild(0).gameObject;
-        go1.transform.SetParent(normal.transform);
-        go1.transform.localScale = new Vector3(m_ringScale, m_ringScale, m_ringScale);
-        go1.transform.localPosition = Vector3.zero;
-        go1.transform.localRotation = Quaternion.identity;
+        GameObject normal = largeItem.transform.GetChild(0).gameObject;
+        ring.transform.SetParent(normal.transform);
+        ring.transform.localScale = new Vector3(m_ringScale, m_ringScale, m_ringScale);
+        ring.transform.localPosition = Vector3.zero;
+        ring.transform.localRotation = Quaternion.identity;
 
         if (m_isRotate)
         {
-            go1.GetComponent<Animator>().runtimeAnimatorController = m_rotateAnimator.runtimeAnimatorController;
+            ring.GetComponent<Animator>().runtimeAnimatorController = m_rotateAnimator.runtimeAnimatorController;
         }
 
-        return pi1;
+        return largeItem;
     }
 
 
